@@ -299,9 +299,9 @@ namespace ScenarioEngine
 						void
 						DetachAllChildren(bool isDetach)
 						{
-							// Reparenting removes the child at once, so the next child shifts into
-							// slot i and gets skipped; isDetach is not read.
-							for (int i = 0; i < this.transform.childCount; ++i) {
+							// Walks backwards, since reparenting removes the child at once;
+							// isDetach is not read.
+							for (int i = this.transform.childCount - 1; i >= 0; --i) {
 								this.transform.GetChild(i).parent = null;
 							}
 						}

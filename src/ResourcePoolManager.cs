@@ -56,9 +56,9 @@ public class ResourcePoolManager
     /// <summary>
     /// Hands Clear to ScenarioEngine so the cache is emptied when the engine is torn down.
     /// </summary>
-    public static OnDestroyDelegate GetScenarioEngineDestroyDelegate()
+    public static ScenarioEngine.OnDestroyDelegate GetScenarioEngineDestroyDelegate()
     {
-        return (new OnDestroyDelegate(Clear));
+        return (new ScenarioEngine.OnDestroyDelegate(Clear));
     }
     
     /// <summary>

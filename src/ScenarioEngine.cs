@@ -140,11 +140,11 @@ namespace ScenarioEngine
 		protected override void Awake()
 		{
 			base.Awake();
-			// No SaveFinishedListener is fetched, so saveFinishedListener stays null.
 			_saveDataListener = GetComponent<SaveDataListener>();
 			_externalCommandListener = GetComponent<ExternalCommandListener>();
 			_exceptionListener = GetComponent<ExceptionListener>();
 			_fileWriteControlListener = GetComponent<FileWriteControlListener>();
+			_saveFinishedListener = GetComponent<SaveFinishedListener>();
 			if(actor == null)
 			{
 				actor = new Actor();

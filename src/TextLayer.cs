@@ -288,7 +288,7 @@ namespace ScenarioEngine
 								var w = line.GetWidth (word, DEFAULT_WITHOUT_END_CHARA);
 								var gap = this.maxWidth - w;
 								if (gap <= 0 && word.Count > 0) {
-										if (Setting.text.interdictionType == Setting.Text.InterdictionType.INSIDE) {
+										if (Setting.text.interdictionType == Setting.Text.InterdictionType.RaguGumi) {
 												line = this.AddLine ();
 												line.AddLast (word);
 										} else {
