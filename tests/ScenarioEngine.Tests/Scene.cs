@@ -57,9 +57,15 @@ namespace ScenarioEngine.Tests
 		/// <summary>
 		/// Load, then the engine initialized as the game does it.
 		/// </summary>
-		public static Engine Start( string more = "", string language = "Japanese" )
+		public static Engine Start( string more = "" )
 		{
-			Engine engine = Load( more );
+			Load( more );
+			return Initialize( "Japanese" );
+		}
+
+		public static Engine Initialize( string language )
+		{
+			Engine engine = Engine.instance;
 			engine.Language = language;
 			engine.Initialize( "test", string.Empty, null );
 			return engine;
