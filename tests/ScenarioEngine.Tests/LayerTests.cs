@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -17,8 +19,8 @@ namespace ScenarioEngine.Tests
 		[Fact]
 		public void MakesTheLayersOfTheSettings( )
 		{
-			Scene.Load( );
-			string image = Scene.Write( "bg.png", "png" );
+			string image = Path.Combine( AppContext.BaseDirectory, "bg.png" );
+			File.WriteAllText( image, "png" );
 			Dictionary<string, Layer> layers = StartWithLayers( "{ \"name\": \"Background\", \"group\": \"bg\", \"image\": \"" + image + "\" },"
 				+ " { \"name\": \"Cursor\", \"type\": 4, \"group\": \"ui\", \"x\": 10, \"y\": -20, \"z\": 40, \"isActive\": false, \"cursorPrefabName\": \"PageCursor\" }" );
 

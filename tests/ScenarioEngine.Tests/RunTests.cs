@@ -10,16 +10,6 @@ namespace ScenarioEngine.Tests
 	{
 		private const string SCRIPT = "あいう\nえお\n\n@fadeout black 0\nかき\n";
 
-		private static Engine Run( string script, string saveJson = "" )
-		{
-			Engine engine = Scene.Load( );
-			Scene.Write( "jp/scenario/first.txt", script );
-			engine.Initialize( "test", saveJson, delegate( ) {
-				engine.StartEngine( new Parser( ) );
-			} );
-			return engine;
-		}
-
 		[Fact]
 		public void RunsTheScenarioPageByPage( )
 		{
@@ -75,7 +65,7 @@ namespace ScenarioEngine.Tests
 
 			foreach( string command in new[] { "@fadein black 0", "@fadeout black" } )
 			{
-				Run( command + "\nあ\n" );
+				Scene.Run( command + "\nあ\n" );
 				Scene.Frames( 30 );
 				Assert.Single( Scene.listener.messages );
 				Assert.Empty( Scene.Lines( Scene.Text ) );
@@ -100,16 +90,26 @@ namespace ScenarioEngine.Tests
 		[Fact]
 		public void ShowsAPageAlreadyReadAtOnceAndSavesThePagesRun( )
 		{
-			Run( "あいう\n\nえおか\n", "{ \"test.read.first.txt.0\": true }" );
+			Scene.Run( "あいう\n\nえおか\n", "{ \"test.read.first.txt.0\": true }" );
 			Scene.Frames( 2 );
 			Assert.Equal( new[] { "あいう" }, Scene.Lines( Scene.Text ) );
 			Scene.Frames( 4 );
 			Assert.Equal( new[] { "え" }, Scene.Lines( Scene.Text ) );
 
-			Engine engine = Run( "あいう\n\nえおか\n" );
+			Engine engine = Scene.Run( "あいう\n\nえおか\n" );
 			Scene.Frames( 60 );
 			Assert.True( engine.actor.isFinished );
 			Assert.Equal( "{\"test.read.first.txt.0\":true,\"test.read.first.txt.1\":true}", SaveData.ToJson( ) );
+		}
+
+		[Fact]
+		public void KeepsTheLastPagesInTheHistory( )
+		{
+			Engine engine = Scene.Run( "あ\n\nい\n\nう\n", string.Empty, ", \"_historyLength\": 2" );
+			Scene.Frames( 60 );
+			Assert.True( engine.actor.isFinished );
+			Assert.Equal( new[] { "い", "う" }, new[] { engine.history[0], engine.history[1] } );
+			Assert.Equal( 2, engine.history.Count );
 		}
 
 		[Fact]

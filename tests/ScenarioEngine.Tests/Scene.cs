@@ -22,6 +22,24 @@ namespace ScenarioEngine.Tests
 	}
 
 	/// <summary>
+	/// Runs an action once, in the next frame's updates.
+	/// </summary>
+	public class FrameAction : MonoBehaviour
+	{
+		public Action action;
+
+		private void Update( )
+		{
+			Action run = this.action;
+			this.action = null;
+			if( run != null )
+			{
+				run( );
+			}
+		}
+	}
+
+	/// <summary>
 	/// Starts each test on a fresh scene built as the host builds it, with its files in a fresh folder.
 	/// </summary>
 	public static class Scene
@@ -37,7 +55,11 @@ namespace ScenarioEngine.Tests
 		{
 			Player.UnloadScene( );
 			StateController.istextShake = StateController.istextFearfade = StateController.istextOutline = false;
-			Application.targetFrameRate = 30;
+			Application.targetFrameRate = -1;
+			if( folder != null )
+			{
+				Directory.Delete( folder, true );
+			}
 			folder = Directory.CreateDirectory( Path.Combine( Path.GetTempPath( ), "ScenarioEngineTests", Guid.NewGuid( ).ToString( ) ) ).FullName;
 			Write( "pathlist.json", "{ \"basePath\": " + JsonSerializer.Serialize( folder + "/" ) + ", \"scriptPath\": \"scenario/\", \"imagePath\": \"image/\", \"soundPath\": \"sound/\","
 				+ " \"utilPath\": \"utility/\", \"glyphInfoFilename\": \"glyph.txt\", \"firstScriptFilename\": \"first.txt\" }" );
@@ -68,6 +90,20 @@ namespace ScenarioEngine.Tests
 			Engine engine = Engine.instance;
 			engine.Language = language;
 			engine.Initialize( "test", string.Empty, null );
+			return engine;
+		}
+
+		/// <summary>
+		/// The engine started on script as the game starts it, with the saved values in saveJson and
+		/// more of the Setting's inspector values.
+		/// </summary>
+		public static Engine Run( string script, string saveJson = "", string more = "" )
+		{
+			Engine engine = Load( more );
+			Write( "jp/scenario/first.txt", script );
+			engine.Initialize( "test", saveJson, delegate( ) {
+				engine.StartEngine( new Parser( ) );
+			} );
 			return engine;
 		}
 
