@@ -34,9 +34,7 @@ namespace UnityEngine
 		public T AddComponent<T>() where T : Component
 		{
 			T component = (T)this.Attach((Component)Activator.CreateInstance(typeof(T), true));
-			if (component is MonoBehaviour) {
-				Player.Send(component as MonoBehaviour, "Awake");
-			}
+			Player.Send(component, "Awake");
 			return component;
 		}
 

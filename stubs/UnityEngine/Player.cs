@@ -10,7 +10,7 @@ namespace UnityEngine
 	{
 		private static readonly List<GameObject> scene = new List<GameObject>();
 		private static readonly List<KeyValuePair<Object, double>> destroys = new List<KeyValuePair<Object, double>>();
-		private static readonly Dictionary<string, MethodInfo> messages = new Dictionary<string, MethodInfo>();
+		private static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> messages = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
 		private static double time;
 
 		internal static void Add(GameObject gameObject)
@@ -116,7 +116,7 @@ namespace UnityEngine
 		internal static void Send(Component component, string message)
 		{
 			Type type = component.GetType();
-			string key = type.FullName + "." + message;
+			KeyValuePair<Type, string> key = new KeyValuePair<Type, string>(type, message);
 			MethodInfo method;
 			if (!messages.TryGetValue(key, out method)) {
 				for (Type t = type; method == null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType) {
