@@ -92,6 +92,7 @@ namespace ScenarioEngine
 			this.continuousCharacters.Clear( );
 			this.onFinish = null;
 			this.onAddChara = null;
+			this.isProcessing = false;
 			this.previousIndex = 0;
 			this.deltaTime = 0.0f;
 		}

@@ -367,7 +367,7 @@ namespace ScenarioEngine
 				{
 						// Only breaks when something was written after the base, so repeated calls
 						// don't make blank lines.
-						if (this.nextX > baseX) {
+						if (this.nextX > 0) {
 								this.ForceNextLine ();
 						}
 				}
@@ -589,7 +589,8 @@ namespace ScenarioEngine
 
 						characters.AddLast (c);
 			
-						// kerningWidth offsets the drawn glyph but not the running advance.
+						// kerningWidth offsets the drawn glyph, and reaches the running advance
+						// through proportionalWidth.
 						c.vec2 = new Vector2 (baseX + nextX + c.kerningWidth, baseY);
 						c.initBaseX = baseX + nextX + c.kerningWidth;
 						c.initBaseY = baseY;
@@ -663,6 +664,7 @@ namespace ScenarioEngine
 			
 						foreach (var cc in characters) {
 								cc.x -= w;
+								cc.initBaseX = cc.x;
 						}
 						nextX -= w;
 						
@@ -801,7 +803,7 @@ namespace ScenarioEngine
 						}
 			
 			// Span from the first glyph's x to the trailing edge of the last counted glyph.
-			return end.x + end.proportionalWidth - start.x;
+			return end.x + end.proportionalWidth - end.kerningWidth - start.x;
 				}
 				
 				private bool CheckChara (string target, string[] list)
@@ -917,6 +919,7 @@ namespace ScenarioEngine
 						for (int i = 0; i < words.Count; ++i) {
 								foreach (var cc in words[i]) {
 										cc.x += gap * i;
+										cc.initBaseX = cc.x;
 								}
 								// The last character of each word takes the gap as kerning.
 								words [i] [words [i].Length - 1].SetupKerning (gap);
@@ -946,6 +949,7 @@ namespace ScenarioEngine
 						for (int i = 0; i < words.Count; ++i) {
 								foreach (var cc in words[i]) {
 										cc.x += gap * i;
+										cc.initBaseX = cc.x;
 								}
 								words [i] [words [i].Length - 1].SetupKerning (gap);
 						}

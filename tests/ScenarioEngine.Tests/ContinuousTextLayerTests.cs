@@ -64,6 +64,21 @@ namespace ScenarioEngine.Tests
 		}
 
 		[Fact]
+		public void StartsANewRunAfterAClearInTheMiddleOfOne( )
+		{
+			ContinuousTextLayer layer = Start( );
+			int finished = 0;
+			layer.AppendLeftContinuously( Scene.Chars( "あいう" ), FRAME, null );
+			Scene.Frames( 1, FRAME );
+			layer.Clear( );
+			layer.AppendLeftContinuously( Scene.Chars( "えお" ), FRAME, delegate( ) { finished++; } );
+			Assert.Equal( 0, finished );
+			Scene.Frames( 4, FRAME );
+			Assert.Equal( new[] { "えお" }, Scene.Lines( layer ) );
+			Assert.Equal( 1, finished );
+		}
+
+		[Fact]
 		public void LeavesAFadingCopyOfEachCharacterWithTheFearFade( )
 		{
 			ContinuousTextLayer layer = Start( );

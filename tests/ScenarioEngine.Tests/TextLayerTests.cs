@@ -33,13 +33,18 @@ namespace ScenarioEngine.Tests
 			layer.AppendLeft( Scene.Chars( "う" ) );
 			Assert.Equal( new[] { 0f, -44f, -88f }, layer.characters.Select( c => c.y ).Distinct( ) );
 
-			layer.SetBase( 100f, -200f );
+			layer.SetBase( -40f, -200f );
+			layer.NextLine( );
 			layer.NextLine( );
 			layer.AppendLeft( Scene.Chars( "え" ) );
-			Assert.Equal( new Vector2( 100f, -200f ), layer.characters.Last( ).vec2 );
-			layer.SetAbsoluteBase( 250f, -760f );
-			layer.AppendLeft( Scene.Chars( "お" ) );
-			Assert.Equal( new Vector2( 10f, -300f ), layer.characters.Last( ).vec2 );
+			Assert.Equal( new Vector2( -40f, -200f ), layer.characters.Last( ).vec2 );
+			layer.SetAbsoluteBase( 400f, -760f );
+			layer.AppendLeft( Scene.Chars( "おか" ) );
+			Assert.Equal( new Vector2( 160f, -300f ), layer.characters[layer.characters.Count - 2].vec2 );
+			layer.NextLine( );
+			layer.NextLine( );
+			layer.AppendLeft( Scene.Chars( "き" ) );
+			Assert.Equal( new Vector2( 160f, -344f ), layer.characters.Last( ).vec2 );
 		}
 
 		[Fact]
@@ -81,6 +86,26 @@ namespace ScenarioEngine.Tests
 			Assert.Equal( new[] { string.Concat( Enumerable.Repeat( "abcd ", 8 ) ), "efgh" }, Scene.Lines( layer ) );
 			Character last = layer.characters[38];
 			Assert.Equal( end, last.x + last.proportionalWidth, 3 );
+		}
+
+		[Fact]
+		public void JustifiesALineEndingInAKernedGlyphToTheWidthAndShakesItFromThere( )
+		{
+			Scene.Start( ).actor.SetProportionalFont( true );
+			Setting.text.interdictionType = Setting.Text.InterdictionType.Justification;
+			Setting.text.glyphInfo["o"] = new Setting.Text.GlyphInfo( 1f, 0f );
+			Setting.text.glyphInfo["o"].pairKerning["T"] = -0.25f;
+			TextLayer layer = Scene.Text;
+			layer.AppendLeft( Scene.Chars( string.Concat( Enumerable.Repeat( "abcd ", 7 ) ) + "To efghijkl" ) );
+			Assert.Equal( new[] { string.Concat( Enumerable.Repeat( "abcd ", 7 ) ) + "To ", "efghijkl" }, Scene.Lines( layer ) );
+			Character o = layer.characters[36];
+			Assert.Equal( 800f, o.x + o.cellWidth, 3 );
+
+			float[] laidOut = layer.characters.Select( c => c.x ).ToArray( );
+			StateController.istextShake = true;
+			StateController.textShakeWidth = 5f;
+			Scene.Frames( 2 );
+			Assert.All( layer.characters.Select( ( c, i ) => c.x - laidOut[i] ), shift => Assert.InRange( shift, 0f, 5f ) );
 		}
 	}
 }
