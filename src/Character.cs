@@ -286,17 +286,15 @@ namespace ScenarioEngine
 		public static void CreateFontmap( int fontsize, string characters )
 		{
 			// The font map is created only once and later calls just change its size and text. If
-			// there is no root layer it is created but not attached and left without a label
-			// setup.
+			// there is no root layer yet, nothing is created.
 			if( Character.fontmap == null )
 			{
-				Character.fontmap = _Create( );
-
 				Layer root = LayerManager.GetRootLayer( );
 				if( root == null )
 				{
 					return;
 				}
+				Character.fontmap = _Create( );
 
 				Layer tmp = Layer.CreateLayer<Layer>( "FontMap" );
 				root.AddChild( tmp );

@@ -295,9 +295,7 @@ namespace ScenarioEngine
                     Singleton<ResourceManager>.instance.defineFilename =     Singleton<ResourceManager>.instance.utilityPath + Setting.phoneDownloadPath.defineFilename;
                     Singleton<ResourceManager>.instance.topScriptFilename =  Singleton<ResourceManager>.instance.utilityPath + Setting.phoneDownloadPath.topScriptFilename;
                     Singleton<ResourceManager>.instance.glyphScriptFilename =Singleton<ResourceManager>.instance.utilityPath + Setting.phoneDownloadPath.glyphInfoScriptFilename;
-                    // Sound here takes soundDir from phoneResourcePath rather than
-                    // phoneDownloadPath, unlike every other path in this case.
-                    Singleton<ResourceManager>.instance.soundPath =          Singleton<ResourceManager>.instance.basePath + Singleton<ResourceManager>.instance.languagePathSound + Setting.phoneResourcePath.soundDir;
+                    Singleton<ResourceManager>.instance.soundPath =          Singleton<ResourceManager>.instance.basePath + Singleton<ResourceManager>.instance.languagePathSound + Setting.phoneDownloadPath.soundDir;
                     break;
                 case Setting.DataLocation.PhoneSD:
                     // PhoneSD sets only the sound path; scripts, images and utility files keep

@@ -355,6 +355,17 @@ namespace ScenarioEngine
 				this.isAlphanumericHalf	= true;
 			}
 
+			/// <summary>
+			/// 置き換える設定からフォント、使用言語、グリフ情報と禁則の種類を引き継ぐ
+			/// </summary>
+			public void TakeOver( Text text )
+			{
+				this._dynamicFont		= text._dynamicFont;
+				this._useLanguage		= text._useLanguage;
+				this.glyphInfo			= text.glyphInfo;
+				this.interdictionType	= text.interdictionType;
+			}
+
 			public void DebugInfo()
 			{
 				Debug.Log( "  Text -----" );
@@ -922,6 +933,7 @@ namespace ScenarioEngine
 			Text text = new Text( size, cellWidth, cellHeight, 0.04f, line );
 			text.notPermittedAtStartCharacters	= ",)]｝、〕〉》」』】〙〗〟’”｠»ゝゞァィゥェォッャュョヵヶぁぃぅぇぉっゃゅょゕゖ　‐゠–〜～?!‼⁇⁈⁉・:;/。.";
 			text.notPermittedAtEndCharacters	= "([｛〔〈《「『【〘〖〝‘“｟«";
+			text.TakeOver( Setting.instance._text );
 
 			Setting.instance._text = text;
 		}

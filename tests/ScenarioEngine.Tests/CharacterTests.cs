@@ -107,8 +107,10 @@ namespace ScenarioEngine.Tests
 		[Fact]
 		public void KeepsOneFontmapOffScreen( )
 		{
-			Scene.Start( );
+			Scene.Load( );
 			Character.CreateFontmap( 24, "あいう" );
+			Scene.Initialize( "Japanese" );
+			Character.CreateFontmap( 28, "か" );
 			Character.CreateFontmap( 30, "えお" );
 			Layer fontMap = LayerManager.GetRootLayer( ).GetChildren( ).Single( l => l.name == "FontMap" );
 			Assert.Equal( -2000f, fontMap.y );

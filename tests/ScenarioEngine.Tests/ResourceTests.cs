@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
+using Engine = ScenarioEngine.ScenarioEngine;
 
 namespace ScenarioEngine.Tests
 {
@@ -44,6 +46,32 @@ namespace ScenarioEngine.Tests
 			Assert.Equal( cellWidth, Setting.text.cellWidth );
 			Assert.Equal( cellHeight, Setting.text.cellHeight, 3 );
 			Assert.Equal( numOfLine, Setting.text.numOfLine );
+		}
+
+		[Theory]
+		[InlineData( "Japanese", 1f )]
+		[InlineData( "English", 0.5f )]
+		public void KeepsTheFontsAndGlyphsWhenTheTextSettingIsMadeAgain( string language, float width )
+		{
+			Engine engine = Scene.Load( );
+			// Every character is made after the text setting is made again.
+			Setting.text.reserveCount = 0;
+			Font font = new Font( );
+			( ( Setting.Text.Language[] )typeof( Setting.Text ).GetField( "_dynamicFont", BindingFlags.Instance | BindingFlags.NonPublic ).GetValue( Setting.text ) )[0].dynamicFont = font;
+			Scene.Write( language == "English" ? "en/scenario/first.txt" : "jp/scenario/first.txt", "iii\n" );
+			Scene.Write( "en/utility/glyph.txt", "i, 0.5, 0\n" );
+			engine.Language = language;
+			engine.Initialize( "test", string.Empty, delegate( ) {
+				Setting.InitializeTextSetting( 20 );
+				engine.StartEngine( new Parser( ) );
+			} );
+			Scene.Frames( 30 );
+
+			Assert.Empty( Scene.listener.messages );
+			List<Character> characters = Scene.Text.characters;
+			Assert.Equal( 3, characters.Count );
+			Assert.All( characters, c => Assert.Same( font, c.uiLabel.trueTypeFont ) );
+			Assert.Equal( characters[0].cellWidth * width, characters[1].x - characters[0].x );
 		}
 
 		[Fact]
@@ -101,8 +129,12 @@ namespace ScenarioEngine.Tests
 			Scene.Start( ", \"_location\": 1, \"_phoneResourcePath\": { \"basePath\": \"test/\", \"scriptDir\": \"scenario/\", \"firstScriptFilename\": \"first.txt\" }" );
 			Assert.Equal( "resource", ResourceManager.LoadScript( ResourceManager.GetFirstScriptFilename( ), null ) );
 
-			Scene.Start( ", \"_location\": 3, \"_phoneDownloadPath\": { \"basePath\": \"test/\", \"scriptDir\": \"scenario/\" }" );
+			string sound = Path.Combine( AppContext.BaseDirectory, "Resources", "test", "common", "voice", "se.wav" );
+			Directory.CreateDirectory( Path.GetDirectoryName( sound ) );
+			File.WriteAllText( sound, "wav" );
+			Scene.Start( ", \"_location\": 3, \"_phoneDownloadPath\": { \"basePath\": \"test/\", \"scriptDir\": \"scenario/\", \"soundDir\": \"voice/\" }" );
 			Scene.Frames( 3 );
+			Assert.Equal( "se", ResourceManager.LoadSound( "se.wav" ).name );
 			string bundles = ResourceManager.AbsoluteResourceRootPath + "/test/jp/scenario/";
 			Directory.CreateDirectory( bundles );
 			File.WriteAllText( bundles + "first.unity3d", "bundled" );
