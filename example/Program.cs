@@ -53,8 +53,8 @@ namespace Example
 			for( int frame = 0; frame < MAX_FRAMES && PrintingExceptionListener.errors == 0 && !( engine.hasStarted && engine.actor.isFinished ); frame++ )
 			{
 				Player.RunFrame( 1f / Setting.fps );
-				// A page has been revealed when the history holds it.
-				if( engine.history.Count > printed )
+				// A page has been revealed when it is marked read.
+				if( SaveData.IsRead( ResourceManager.GetFirstScriptFilename( ), printed ) )
 				{
 					PrintPage( LayerManager.GetCurrentTextLayer<TextLayer>( ) );
 					printed++;

@@ -181,7 +181,7 @@ namespace ScenarioEngine
 			text.material = new Material( text.shader );
 
 			//深さを合わせる。
-			text.depth = this.GetDepthRange( ) + this._depth;
+			layer.depth = this.GetDepthRange( ) + this._depth;
 
 			//ベクトルを代入する
 			layer.vec2 = position;

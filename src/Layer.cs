@@ -103,8 +103,8 @@ namespace ScenarioEngine
 							}
 							
 							UIWidget[] 	widgets = null;
-							// GetComponentsInChildren also returns this object's own widget, so
-							// here it ends at depth + 1, not depth.
+							// GetComponentsInChildren returns this object's own widget first, so it
+							// keeps depth.
 							widgets = GetComponentsInChildren<UIWidget>();
 							if (widgets == null) {
 								return;
@@ -115,7 +115,7 @@ namespace ScenarioEngine
 								
 							// Children take depth+1, depth+2, ... in the order Unity returns them;
 							// GetDepthRange must cover that whole span.
-							int i = 1;
+							int i = 0;
 	        				foreach (var widget in widgets) {
 	        					widget.depth = depth + i;
 								i++;

@@ -46,14 +46,26 @@ namespace ScenarioEngine
 					layer.Deactivate( );
 				}
 				layers.Add( layer );
+			}
+		}
 
-				CombinationLayer combination = layer as CombinationLayer;
-				if( combination != null && !string.IsNullOrEmpty( item.image ) )
+		/// <summary>
+		/// Loads the image of each image layer, once ResourceManager knows the image folders.
+		/// </summary>
+		public static void LoadImages( )
+		{
+			for( int i = 0; i < layers.Count; i++ )
+			{
+				CombinationLayer combination = layers[i] as CombinationLayer;
+				string image = Setting.layer[i].image;
+				if( combination != null && !string.IsNullOrEmpty( image ) )
 				{
-					string image = item.image;
 					ResourceManager.LoadTextureQueue( image, delegate( Texture texture ) {
-						ResourcePoolManager.RegistTexture( image, texture );
-						combination.SetTexture( image, texture );
+						if( texture != null )
+						{
+							ResourcePoolManager.RegistTexture( image, texture );
+							combination.SetTexture( image, texture );
+						}
 					} );
 				}
 			}
@@ -70,6 +82,8 @@ namespace ScenarioEngine
 				GameObject gameObject = new GameObject( item.name );
 				UITexture texture = gameObject.AddComponent<UITexture>( );
 				texture.pivot = UIWidget.Pivot.TopLeft;
+				texture.width = item.width;
+				texture.height = item.height;
 				texture.material = new Material( texture.shader );
 				return gameObject.AddComponent<CombinationLayer>( );
 			case Setting.LayerType.Text:

@@ -75,6 +75,7 @@ namespace ScenarioEngine
 				// Marked initialized only when resource loading calls back, so StartEngine refuses
 				// to run until then even though Initialize has returned.
 				ResourceManager.Initialize(delegate() {
+					LayerManager.LoadImages();
 					if(actor == null)
 					{
 						actor = new Actor();

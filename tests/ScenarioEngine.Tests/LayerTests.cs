@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -12,19 +10,20 @@ namespace ScenarioEngine.Tests
 	{
 		private static Dictionary<string, Layer> StartWithLayers( string layers )
 		{
-			Scene.Start( ", \"_layer\": [ " + layers + " ]" );
+			Scene.Load( ", \"_layer\": [ " + layers + " ]" );
+			Scene.Write( "common/image/bg.png", "png" );
+			Scene.Initialize( "Japanese" );
 			return Setting.layer.ToDictionary( item => item.name, item => LayerManager.GetLayer( item.name ) );
 		}
 
 		[Fact]
 		public void MakesTheLayersOfTheSettings( )
 		{
-			string image = Path.Combine( AppContext.BaseDirectory, "bg.png" );
-			File.WriteAllText( image, "png" );
-			Dictionary<string, Layer> layers = StartWithLayers( "{ \"name\": \"Background\", \"group\": \"bg\", \"image\": \"" + image + "\" },"
-				+ " { \"name\": \"Cursor\", \"type\": 4, \"group\": \"ui\", \"x\": 10, \"y\": -20, \"z\": 40, \"isActive\": false, \"cursorPrefabName\": \"PageCursor\" }" );
+			Dictionary<string, Layer> layers = StartWithLayers( "{ \"name\": \"Background\", \"group\": \"bg\", \"image\": \"bg.png\" },"
+				+ " { \"name\": \"Cursor\", \"type\": 4, \"group\": \"ui\", \"x\": 10, \"y\": -20, \"z\": 40, \"isActive\": false, \"cursorPrefabName\": \"PageCursor\" },"
+				+ " { \"name\": \"Face\", \"type\": 6, \"image\": \"none.png\" }" );
 
-			Assert.Equal( new[] { "Background", "Cursor", "Text", "Name" }, layers.Keys );
+			Assert.Equal( new[] { "Background", "Cursor", "Face", "Text", "Name" }, layers.Keys );
 			Assert.All( layers.Values, layer => Assert.Same( LayerManager.GetRootLayer( ).transform, layer.transform.parent ) );
 			Assert.Same( Engine.instance.transform, LayerManager.GetRootLayer( ).transform.parent );
 
@@ -32,8 +31,11 @@ namespace ScenarioEngine.Tests
 			Assert.Equal( Setting.LayerType.Combination, background.GetLayerType( ) );
 			Assert.Equal( "bg", background.Group );
 			Assert.NotNull( background.uitex.mainTexture );
-			Assert.Same( ResourcePoolManager.GetTexture( image ), background.uitex.mainTexture );
-			Assert.Equal( image, background.textureName );
+			Assert.Same( ResourcePoolManager.GetTexture( "bg.png" ), background.uitex.mainTexture );
+			Assert.Equal( "bg.png", background.textureName );
+			Assert.Equal( new[] { 1280, 720 }, new[] { background.uitex.width, background.uitex.height } );
+			Assert.Null( ( ( CombinationLayer )layers["Face"] ).uitex.mainTexture );
+			Assert.True( ResourcePoolManager.RegistTexture( "none.png", new Texture2D( 0, 0 ) ) );
 
 			CursorLayer cursor = Assert.IsType<CursorLayer>( layers["Cursor"] );
 			Assert.Equal( Setting.LayerType.PageCursor, cursor.GetLayerType( ) );
@@ -80,7 +82,7 @@ namespace ScenarioEngine.Tests
 			UITexture first = NGUITools.AddWidget<UITexture>( layer.gameObject );
 			UITexture second = NGUITools.AddWidget<UITexture>( layer.gameObject );
 			layer.depth = 5;
-			Assert.Equal( new[] { 6, 7 }, new[] { first.depth, second.depth } );
+			Assert.Equal( new[] { 5, 6 }, new[] { first.depth, second.depth } );
 			Assert.Equal( 3, layer.GetDepthRange( ) );
 
 			Assert.False( layer.IsShow( ) );
@@ -91,6 +93,24 @@ namespace ScenarioEngine.Tests
 			second.alpha = 1f;
 			layer.alpha = 0f;
 			Assert.False( layer.IsShow( ) );
+		}
+
+		[Fact]
+		public void NumbersACombinationLayerAndItsChildrenApart( )
+		{
+			CombinationLayer face = ( CombinationLayer )StartWithLayers( "{ \"name\": \"Face\", \"type\": 6, \"z\": 30 }" )["Face"];
+			face.AddNewChild( "eyes" );
+			face.AddNewChild( "mouth" );
+			Assert.Equal( new[] { 30, 31, 32 }, new[] { face.uitex.depth, face.GetChildTexture( "eyes" ).depth, face.GetChildTexture( "mouth" ).depth } );
+			CombinationLayer eyes = face.GetChild( "eyes" );
+			eyes.AddNewChild( "pupil" );
+			Assert.True( eyes.GetChildTexture( "pupil" ).depth > eyes.uitex.depth );
+
+			face.depth = 40;
+			face.AddNewChild( "brow" );
+			int[] depths = face.GetComponentsInChildren<UIWidget>( ).Select( widget => widget.depth ).ToArray( );
+			Assert.Equal( 40, depths[0] );
+			Assert.Equal( depths.Length, depths.Distinct( ).Count( ) );
 		}
 
 		[Fact]
