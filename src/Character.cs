@@ -305,6 +305,7 @@ namespace ScenarioEngine
 			Character.fontmap.uiLabel.pivot = UIWidget.Pivot.TopLeft;
 			Character.fontmap.uiLabel.overflowMethod = UILabel.Overflow.ResizeFreely;
 			Character.fontmap.size = fontsize;
+			Character.fontmap.uiLabel.fontSize = fontsize;
 			Character.fontmap.uiLabel.text = characters;
 		}
 
@@ -418,6 +419,7 @@ namespace ScenarioEngine
 			this.underline = Character.DEFAULT_UNDERLINE;
 			this.backgroundLayer.Deactivate( );
 			this.underlineLayer.Deactivate( );
+			this.backgroundSprite.transform.localScale = this.underlineSprite.transform.localScale = Vector3.one;
 
 			Character.usedPool.Remove( this );
 			Character.unusedPool.AddLast( this );
@@ -616,7 +618,7 @@ namespace ScenarioEngine
 			this.proportionalWidth += gap;
 			//更に拡張
 			Vector3 s = new Vector3( this.proportionalWidth / 2f, this.cellHeight / 2f, 1 );
-			this.underlineSprite.transform.localScale = s;
+			this.underlineSprite.transform.localScale = new Vector3( s.x, 1f, 1f );
 			this.backgroundSprite.transform.localScale = s;
 		}
 

@@ -245,8 +245,8 @@ namespace ScenarioEngine
 			this.interval = interval;
 			this.isProcessing = true;
 
-			// The list passed in is kept as is, not copied, and it is cleared when the run ends.
-			this.continuousCharacters = characters;
+			// The list passed in is copied, so clearing the run leaves the caller's list as it is.
+			this.continuousCharacters = new List<Character>( characters );
 			this.deltaTime = 0;
 			this.startFrame = Time.frameCount;
 			this.previousIndex = 0;

@@ -459,12 +459,13 @@ namespace ScenarioEngine
             
             string path = Singleton<ResourceManager>.instance.imagePathlanguage + fn;
             
-            // The language-folder check always looks under the download root, even for locations
-            // that do not read from disk.
-            string fullpath = AbsoluteResourceRootPath + "/" + path;
+            // The language folder is looked for where the location reads from: the download root
+            // for downloads, Resources for resources, and the path itself otherwise.
+            string fullpath = path;
             //common以下にあるかどうかを判定
             
             if (Setting.location == Setting.DataLocation.PhoneDownload) {
+                fullpath = AbsoluteResourceRootPath + "/" + path;
                 //unity3d
                 
                 int external_lastIndexOf = fullpath.LastIndexOf ('.');
@@ -476,7 +477,7 @@ namespace ScenarioEngine
             }
             
             
-            if (!File.Exists(fullpath))
+            if (Setting.location == Setting.DataLocation.PhoneResource ? LoadFromResouces<UnityEngine.Object>(path) == null : !File.Exists(fullpath))
             {
                 path = Singleton<ResourceManager>.instance.imagePathcommon + fn;
             }

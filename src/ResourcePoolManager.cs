@@ -150,9 +150,9 @@ public class ResourcePoolManager
         {
             return false;
         }
-        dic.Add(reservName, texture);
+        bool result = RegistTexture(reservName, texture);
         reservName = null;
-        return true;
+        return result;
     }
     /// <summary>
     /// 登録名を指定する

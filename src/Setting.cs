@@ -235,11 +235,9 @@ namespace ScenarioEngine
 				float cellToFontSize = this.info.minCellToFontSize;
 #if UNITY_ANDROID || UNITY_IPHONE || UNITY_WP8 || UNITY_WINRT || UNITY_EDITOR
 				float dpi = Screen.dpi;
-				dpi = 1f;
 				if( dpi > 0f )
 				{
 					float screenInch = Screen.currentResolution.width / dpi;
-					screenInch = 4.5f;
 					if( screenInch >= info.maxScreenInch )
 					{
 						numOfLine		= this.info.maxNumOfLine;
@@ -684,7 +682,7 @@ namespace ScenarioEngine
 			if( (this._layer == null) || (this._layer.Length <= 1) ) { return; }
 
 			List<Layer> layerList = this._layer.ToList<Layer>();
-			layerList.Sort( delegate(Layer A, Layer B){ return -(int)A.z - -(int)B.z; } );
+			layerList.Sort( delegate(Layer A, Layer B){ return B.z.CompareTo( A.z ); } );
 			this._layer = layerList.ToArray();
 			layerList.Clear();
 
@@ -909,7 +907,7 @@ namespace ScenarioEngine
 			if( line < 16 ){ line = 16; }
 			if( line > 25 ){ line = 25; }
 
-			float per = (line - 16 + 0.001f) / (25 - 16);
+			float per = (line - 16f) / (25 - 16);
 
 			int temp = Mathf.CeilToInt( 10 * per );
 
@@ -1020,9 +1018,9 @@ namespace ScenarioEngine
 				// 4　カーニングペアの個数
 				// 5 - 名前
 				// 6 - カーニングペア
-				if( items.Length >= 5 )
+				if( items.Length >= 6 )
 				{
-					for( int i=3; i<items.Length; i+=2 )
+					for( int i=4; i<items.Length; i+=2 )
 					{
 						items[i] = this.GetGlyphString( items[i] );
 						glyphInfo.pairKerning[ items[ i ] ] = this.GetFloat( items[i+1], 0 );

@@ -323,7 +323,7 @@ namespace ScenarioEngine
 										line.AddLast (unicode);
 								}
 								
-								if (linebreak && words.Count > 0) {
+								if (linebreak && (words.Count > 0 || characters [characters.Count - 1].chara.Equals (LINE_BREAK))) {
 										this.AddLine ();
 								}
 								
@@ -628,8 +628,7 @@ namespace ScenarioEngine
 			
 						var w = c.proportionalWidth;
 			
-						// Shifts existing characters right to make room. Note that nextX grows by
-						// cellWidth here, while shifts use proportionalWidth.
+						// Shifts existing characters right to make room.
 						foreach (var cc in characters) {
 								cc.x += w;
 								cc.initBaseX = cc.x;
@@ -641,7 +640,7 @@ namespace ScenarioEngine
 						c.initBaseX = baseX;
 						c.initBaseY = baseY;
 
-						nextX += c.cellWidth;
+						nextX += w;
 			
 						UpdateHeight (c);
 				}
@@ -787,8 +786,8 @@ namespace ScenarioEngine
 						if (withoutEndChara != null && withoutEndChara.Length > 0) {
 								var i = list.Length - 1;
 								// Walks back past trailing separators; a line made only of
-								// separators would index -1.
-								while (i >= 0) {
+								// separators keeps its first.
+								while (i > 0) {
 										if (CheckChara (end.chara, withoutEndChara)) {
 												i--;
 												end = list [i];

@@ -102,6 +102,10 @@ namespace ScenarioEngine.Tests
 			Assert.Equal( new[] { 6f, -4f }, new[] { ch.proportionalWidth, ch.kerningWidth } );
 			ch.SetupProportionalFont( "V" );
 			Assert.Equal( 10f, ch.proportionalWidth );
+			// A justifying gap widens the underline but leaves it a line.
+			ch.SetupKerning( 4f );
+			Assert.Equal( new Vector3( 7f, 1f, 1f ), ch.underlineSprite.transform.localScale );
+			Assert.Equal( new Vector3( 7f, 22f, 1f ), ch.backgroundSprite.transform.localScale );
 		}
 
 		[Fact]
@@ -115,7 +119,7 @@ namespace ScenarioEngine.Tests
 			Layer fontMap = LayerManager.GetRootLayer( ).GetChildren( ).Single( l => l.name == "FontMap" );
 			Assert.Equal( -2000f, fontMap.y );
 			Character ch = fontMap.trans.GetChild( 0 ).GetComponent<Character>( );
-			Assert.Equal( new object[] { "えお", 30, UILabel.Overflow.ResizeFreely, UIWidget.Pivot.TopLeft }, new object[] { ch.uiLabel.text, ch.size, ch.uiLabel.overflowMethod, ch.uiLabel.pivot } );
+			Assert.Equal( new object[] { "えお", 30, 30, UILabel.Overflow.ResizeFreely, UIWidget.Pivot.TopLeft }, new object[] { ch.uiLabel.text, ch.size, ch.uiLabel.fontSize, ch.uiLabel.overflowMethod, ch.uiLabel.pivot } );
 		}
 	}
 }

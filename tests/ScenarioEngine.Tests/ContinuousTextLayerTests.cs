@@ -68,9 +68,11 @@ namespace ScenarioEngine.Tests
 		{
 			ContinuousTextLayer layer = Start( );
 			int finished = 0;
-			layer.AppendLeftContinuously( Scene.Chars( "あいう" ), FRAME, null );
+			List<Character> characters = Scene.Chars( "あいう" );
+			layer.AppendLeftContinuously( characters, FRAME, null );
 			Scene.Frames( 1, FRAME );
 			layer.Clear( );
+			Assert.Equal( 3, characters.Count );
 			layer.AppendLeftContinuously( Scene.Chars( "えお" ), FRAME, delegate( ) { finished++; } );
 			Assert.Equal( 0, finished );
 			Scene.Frames( 4, FRAME );

@@ -36,8 +36,8 @@ namespace ScenarioEngine.Tests
 		}
 
 		[Theory]
-		[InlineData( 10, 16, 29, 50f, 55f )]
-		[InlineData( 30, 25, 19, 32f, 45.1f )]
+		[InlineData( 10, 16, 30, 50f, 55f )]
+		[InlineData( 30, 25, 20, 32f, 45.1f )]
 		public void ClampsTheLineCountOfTheTextSetting( int line, int numOfLine, int size, float cellWidth, float cellHeight )
 		{
 			Scene.Start( );
@@ -78,7 +78,7 @@ namespace ScenarioEngine.Tests
 		public void ReadsTheGlyphInfo( )
 		{
 			Scene.Load( );
-			Scene.Write( "en/utility/glyph.txt", "// glyph, width, offset, pairs\ni, 0.5, 0.1\ncanma, 0.4, 0 // after a glyph\n\nspace, 0.6, 0\no, 1, x, T, -0.2, V, -0.1\n" );
+			Scene.Write( "en/utility/glyph.txt", "// glyph, width, offset, pairs\ni, 0.5, 0.1\ncanma, 0.4, 0 // after a glyph\n\nspace, 0.6, 0\no, 1, x, 2, T, -0.2, V, -0.1\n" );
 			Scene.Initialize( "English" );
 			Assert.True( Setting.LoadGlyphInfo( ) );
 			Dictionary<string, Setting.Text.GlyphInfo> glyphs = Setting.text.glyphInfo;
@@ -113,6 +113,9 @@ namespace ScenarioEngine.Tests
 			Texture texture = null;
 			ResourceManager.LoadTextureQueue( "bg.png", delegate( Texture t ) { texture = t; } );
 			Assert.Equal( FilterMode.Point, texture.filterMode );
+			Scene.Write( "en/image/face.png", "png" );
+			ResourceManager.LoadTextureQueue( "face.png", delegate( Texture t ) { texture = t; } );
+			Assert.NotNull( texture );
 			Assert.Equal( "se", ResourceManager.LoadSound( "se.wav" ).name );
 			Assert.Null( ResourceManager.LoadSound( "none.wav" ) );
 
@@ -126,8 +129,14 @@ namespace ScenarioEngine.Tests
 			string resource = Path.Combine( AppContext.BaseDirectory, "Resources", "test", "jp", "scenario", "first.txt" );
 			Directory.CreateDirectory( Path.GetDirectoryName( resource ) );
 			File.WriteAllText( resource, "resource" );
-			Scene.Start( ", \"_location\": 1, \"_phoneResourcePath\": { \"basePath\": \"test/\", \"scriptDir\": \"scenario/\", \"firstScriptFilename\": \"first.txt\" }" );
+			string image = Path.Combine( AppContext.BaseDirectory, "Resources", "test", "jp", "image", "face.png" );
+			Directory.CreateDirectory( Path.GetDirectoryName( image ) );
+			File.WriteAllText( image, "png" );
+			Scene.Start( ", \"_location\": 1, \"_phoneResourcePath\": { \"basePath\": \"test/\", \"scriptDir\": \"scenario/\", \"imageDir\": \"image/\", \"firstScriptFilename\": \"first.txt\" }" );
 			Assert.Equal( "resource", ResourceManager.LoadScript( ResourceManager.GetFirstScriptFilename( ), null ) );
+			Texture texture = null;
+			ResourceManager.LoadTextureQueue( "face.png", delegate( Texture t ) { texture = t; } );
+			Assert.NotNull( texture );
 
 			string sound = Path.Combine( AppContext.BaseDirectory, "Resources", "test", "common", "voice", "se.wav" );
 			Directory.CreateDirectory( Path.GetDirectoryName( sound ) );
@@ -208,6 +217,10 @@ namespace ScenarioEngine.Tests
 			Assert.True( ResourcePoolManager.RegistTexture( b ) );
 			Assert.True( ResourcePoolManager.RegistTexture( "c", c ) );
 			Assert.Same( b, ResourcePoolManager.GetTexture( "b" ) );
+			// A reserved name already pooled is refused, and the reservation ends.
+			Assert.True( ResourcePoolManager.SetReservName( "c" ) );
+			Assert.False( ResourcePoolManager.RegistTexture( new Texture2D( 0, 0 ) ) );
+			Assert.True( ResourcePoolManager.SetReservName( "e" ) );
 
 			Assert.True( ResourcePoolManager.DestroyTexture( "a" ) );
 			Assert.False( ResourcePoolManager.DestroyTexture( "a" ) );

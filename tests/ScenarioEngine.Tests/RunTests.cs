@@ -44,6 +44,7 @@ namespace ScenarioEngine.Tests
 			}
 			Assert.Equal( 1, loaded );
 			Assert.Empty( Scene.listener.messages );
+			Assert.Same( engine.GetComponent<SaveFinishedRecorder>( ), Engine.saveFinishedListener );
 		}
 
 		[Fact]

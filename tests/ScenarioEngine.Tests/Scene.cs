@@ -21,6 +21,10 @@ namespace ScenarioEngine.Tests
 		}
 	}
 
+	public class SaveFinishedRecorder : SaveFinishedListener
+	{
+	}
+
 	/// <summary>
 	/// Runs an action once, in the next frame's updates.
 	/// </summary>
@@ -71,6 +75,7 @@ namespace ScenarioEngine.Tests
 				+ " \"_windowPath\": { \"pathList\": " + JsonSerializer.Serialize( folder + "/pathlist.json" ) + " }" + more + " }", setting );
 			GameObject engineObject = new GameObject( "ScenarioEngine" );
 			listener = engineObject.AddComponent<RecordingExceptionListener>( );
+			engineObject.AddComponent<SaveFinishedRecorder>( );
 			Engine engine = engineObject.AddComponent<Engine>( );
 			JsonUtility.FromJsonOverwrite( "{ \"_history\": {} }", engine );
 			return engine;

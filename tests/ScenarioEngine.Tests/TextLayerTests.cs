@@ -89,6 +89,16 @@ namespace ScenarioEngine.Tests
 		}
 
 		[Fact]
+		public void KeepsLeadingSpacesAndATrailingBreakOfEnglish( )
+		{
+			Scene.Start( ).actor.SetProportionalFont( true );
+			TextLayer layer = Scene.Text;
+			layer.AppendLeft( Scene.Chars( "   ab\n" ) );
+			layer.AppendLeft( Scene.Chars( "cd" ) );
+			Assert.Equal( new[] { "   ab", "cd" }, Scene.Lines( layer ) );
+		}
+
+		[Fact]
 		public void JustifiesALineEndingInAKernedGlyphToTheWidthAndShakesItFromThere( )
 		{
 			Scene.Start( ).actor.SetProportionalFont( true );
