@@ -75,7 +75,7 @@ namespace ScenarioEngine
 			public string image;
 			public string cursorPrefabName;
 
-			public Layer( string name, LayerType type, string gropu, 
+			public Layer( string name, LayerType type, string group, 
 						  float x, float y, float z,
 						  int width = 0, int height = 0, string image = "",
 						  string prefab_name = "",
@@ -83,7 +83,7 @@ namespace ScenarioEngine
 			{
 				this.name = name;
 				this.type = type;
-				this.group = gropu;
+				this.group = group;
 				this.x = x;
 				this.y = y;
 				this.z = z;
@@ -228,7 +228,7 @@ namespace ScenarioEngine
 			/// <summary>
 			/// 行数の情報をもとに、テキストの大きさやセルの大きさをセットする
 			/// </summary>
-			private void AutoRessetSetting()
+			private void AutoResetSetting()
 			{
 				int numOfLine		= this.info.minNumOfLine;
 				float heightToWidth	= this.info.minHeightToWidth;
@@ -267,7 +267,7 @@ namespace ScenarioEngine
 			/// </summary>
 			public void ResetSetting()
 			{
-				if( this._numOfLine == 0 ) { this.AutoRessetSetting(); }
+				if( this._numOfLine == 0 ) { this.AutoResetSetting(); }
 				else { this.ResetSetting( this._numOfLine ); }
 			}
 
@@ -751,12 +751,12 @@ namespace ScenarioEngine
 			setting_json = setting_json.MergeDictionary( (ResourceManager.GetExecPath()+"/Settings-common.json").ReadTextFile().DeserializeJson() as Dictionary<string,object> );
 			this._InitializeOverrideSetting( setting_json );
 
-			string orientationStirng = "landscape";
-			if( this._orientation == Orientation.Portrait ){ orientationStirng = "portrait"; }
+			string orientationString = "landscape";
+			if( this._orientation == Orientation.Portrait ){ orientationString = "portrait"; }
 
 			// デフォルトの読み込み
-            setting_json = setting_json.MergeDictionary( ("Settings-"+orientationStirng).LoadResourceText().DeserializeJson() as Dictionary<string,object> );
-            setting_json = setting_json.MergeDictionary( (ResourceManager.GetExecPath()+"/Settings-"+orientationStirng+".json").ReadTextFile().DeserializeJson() as Dictionary<string,object> );
+            setting_json = setting_json.MergeDictionary( ("Settings-"+orientationString).LoadResourceText().DeserializeJson() as Dictionary<string,object> );
+            setting_json = setting_json.MergeDictionary( (ResourceManager.GetExecPath()+"/Settings-"+orientationString+".json").ReadTextFile().DeserializeJson() as Dictionary<string,object> );
 
 			// 情報を上書き
 			this._InitializeOverrideSetting( setting_json );
@@ -827,9 +827,9 @@ namespace ScenarioEngine
 			this._scriptWidth  = ObnedorTools.GetDictionaryValue<int>( setting_json, "scriptWidth",  this._scriptWidth,  true );
 			this._scriptHeight = ObnedorTools.GetDictionaryValue<int>( setting_json, "scriptHeight", this._scriptHeight, true );
 
-			string tempOrientationStirng = (this._orientation == Orientation.Landscape) ? "landscape" : "portrait";
-			tempOrientationStirng = ObnedorTools.GetDictionaryValue<string>( setting_json, "orientation",  tempOrientationStirng,  true );
-			this._orientation = tempOrientationStirng.ToLower().Equals( "landscape" ) ? Orientation.Landscape : Orientation.Portrait;
+			string tempOrientationString = (this._orientation == Orientation.Landscape) ? "landscape" : "portrait";
+			tempOrientationString = ObnedorTools.GetDictionaryValue<string>( setting_json, "orientation",  tempOrientationString,  true );
+			this._orientation = tempOrientationString.ToLower().Equals( "landscape" ) ? Orientation.Landscape : Orientation.Portrait;
 
 			#region Layer
 			List<object> layerList = ObnedorTools.GetDictionaryValue<List<object>>( setting_json, "layer", null, true );
@@ -904,14 +904,12 @@ namespace ScenarioEngine
 		/// </summary>
 		public static void InitializeTextSetting( int line )
 		{
-			if( line < 16 ){ line = 16; }
-			if( line > 25 ){ line = 25; }
+			if( line < Setting.Text.MIN_LINE ){ line = Setting.Text.MIN_LINE; }
+			if( line > Setting.Text.MAX_LINE ){ line = Setting.Text.MAX_LINE; }
 
-			float per = (line - 16f) / (25 - 16);
+			float per = (line - Setting.Text.MIN_LINE) / (float)(Setting.Text.MAX_LINE - Setting.Text.MIN_LINE);
 
-			int temp = Mathf.CeilToInt( 10 * per );
-
-			InitializeTextSetting( line, 30 - temp );
+			InitializeTextSetting( line, Setting.Text.MIN_LINE_SIZE - Mathf.CeilToInt( 10 * per ) );
 		}
 
 		private static void InitializeTextSetting( int line, int size )
@@ -938,8 +936,8 @@ namespace ScenarioEngine
 
 		public static void InitializeTextSetting()
 		{
-			int line = 16;
-			int size = 30;
+			int line = Setting.Text.MIN_LINE;
+			int size = Setting.Text.MIN_LINE_SIZE;
 
 		#if UNITY_ANDROID || UNITY_IPHONE || UNITY_WP8 || UNITY_WINRT || UNITY_EDITOR
 		
@@ -952,19 +950,17 @@ namespace ScenarioEngine
 					float screenInch = resWidth / dpi;
 
 					if( screenInch >= Setting.Text.IPAD_WIDTH_INCH ){
-						line = 25;
-						size = 20;
+						line = Setting.Text.MAX_LINE;
+						size = Setting.Text.MAX_LINE_SIZE;
 
 					}else if( screenInch <= Setting.Text.IPHONE_WIDTH_INCH ){
-						line = 16;
-						size = 30;
+						line = Setting.Text.MIN_LINE;
+						size = Setting.Text.MIN_LINE_SIZE;
 					}else{
 						float percent = (screenInch - Setting.Text.IPHONE_WIDTH_INCH) / (Setting.Text.IPAD_WIDTH_INCH - Setting.Text.IPHONE_WIDTH_INCH);
-						int n1 = Mathf.FloorToInt( (9.0f) * percent );
-						line = 16 + n1;
+						line = Setting.Text.MIN_LINE + Mathf.FloorToInt( 9.0f * percent );
 
-						int n2 = Mathf.CeilToInt( (10.0f) * percent );
-						size = 30 - n2;
+						size = Setting.Text.MIN_LINE_SIZE - Mathf.CeilToInt( 10.0f * percent );
 					}
 				}
 			}
