@@ -61,7 +61,7 @@ namespace ScenarioEngine
 				/// Trailing spaces that are left out when a line's width is measured for
 				/// justification.
 				/// </summary>
-				public static string[] DEFAULT_WITHOUT_END_CHARA = new[] { WORD_SEPARATOR }.ToArray ();
+				public static string[] DEFAULT_WITHOUT_END_CHARA = new[] { WORD_SEPARATOR };
 
 				protected
 				virtual
@@ -272,9 +272,9 @@ namespace ScenarioEngine
 										linebreak = true;
 										word.RemoveAt (word.Count - 1);
 								}
-								Character unicode = null;
+								Character separator = null;
 								if (word.Count > 0 && word [word.Count - 1].chara.Equals (WORD_SEPARATOR)) {
-										unicode = word [word.Count - 1];
+										separator = word [word.Count - 1];
 										word.RemoveAt (word.Count - 1);
 								}
 
@@ -293,18 +293,18 @@ namespace ScenarioEngine
 												line.AddLast (word);
 										} else {
 												var width = line.GetWidth (DEFAULT_WITHOUT_END_CHARA);
-												var words2 = line.GetWords ();
-												var n = (words2 == null) ? 1 : words2.Count;
-												var gap2 = Mathf.Abs (gap) / n;
-												// gap2 is the shrink per word if the word were
-												// squeezed in; gap3 is the stretch per space if the
-												// line were justified without it. A word is pushed
-												// down when squeezing would pass half a space width
-												// or cost more than stretching.
-												var gap3 = (maxWidth - width) / (n - 1 <= 0 ? 1 : n - 1);
+												var lineWords = line.GetWords ();
+												var n = (lineWords == null) ? 1 : lineWords.Count;
+												var shrink = Mathf.Abs (gap) / n;
+												// shrink is what each word would give up if the word
+												// were squeezed in; stretch is what each space would
+												// gain if the line were justified without it. A word
+												// is pushed down when squeezing would pass half a
+												// space width or cost more than stretching.
+												var stretch = (maxWidth - width) / (n - 1 <= 0 ? 1 : n - 1);
 												
-												var unicodeWidth = word [0].cellWidth * Character.GetGlyphInfo (WORD_SEPARATOR).width;
-												if (unicodeWidth * 0.5f <= gap2 || gap3 <= gap2) {
+												var separatorWidth = word [0].cellWidth * Character.GetGlyphInfo (WORD_SEPARATOR).width;
+												if (separatorWidth * 0.5f <= shrink || stretch <= shrink) {
 													line.AddAutoWordGap (DEFAULT_WITHOUT_END_CHARA);
 													line = this.AddLine ();
 													line.AddLast (word);
@@ -319,8 +319,8 @@ namespace ScenarioEngine
 								} else {
 										line.AddLast (word);
 								}
-								if (unicode != null) {
-										line.AddLast (unicode);
+								if (separator != null) {
+										line.AddLast (separator);
 								}
 								
 								if (linebreak && (words.Count > 0 || characters [characters.Count - 1].chara.Equals (LINE_BREAK))) {
@@ -893,7 +893,7 @@ namespace ScenarioEngine
 						var list = new List<Character> ();
 						foreach (var c in characters) {
 								list.Add (c);
-								if (c.chara.Equals (" ")) {
+								if (c.chara.Equals (TextLayer.WORD_SEPARATOR)) {
 										words.Add (list.ToArray ());
 										list.Clear ();	
 								}
@@ -942,8 +942,8 @@ namespace ScenarioEngine
 			
 						// Leftover width spread over the spaces between words, e.g. 30 spare over
 						// 4 words gives 10 each.
-						var width2 = width - GetWidth (withoutEndChara);
-						var gap = width2 / (words.Count - 1);
+						var spareWidth = width - GetWidth (withoutEndChara);
+						var gap = spareWidth / (words.Count - 1);
 			
 						for (int i = 0; i < words.Count; ++i) {
 								foreach (var cc in words[i]) {
@@ -955,7 +955,7 @@ namespace ScenarioEngine
 			
 						// The line's advance now reaches the full width, so appended characters
 						// overflow.
-						this.nextX += width2;
+						this.nextX += spareWidth;
 				}
 		}
 }
