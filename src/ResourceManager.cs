@@ -80,7 +80,7 @@ namespace ScenarioEngine
         /// </summary>
         public static bool SetAbsoluteResourceRootPathStorageType(string type)
         {
-            instance._absoluteRestoreRootPathStorageType = type;
+            instance._absoluteResourceRootPathStorageType = type;
             if (type == STORAGE_TYPE_EXTERNAL)
             {
                 instance._absoluteResourceRootPath = Application.persistentDataPath;
@@ -97,14 +97,14 @@ namespace ScenarioEngine
                 // The shared-external root is the external storage directory plus the Android
                 // package name. If that directory cannot be obtained, it returns false and neither
                 // the current path nor the saved type changes.
-                string externalStorageState = ObnedorTools.GetExternalStorageDirectory();
+                string externalStorageDirectory = ObnedorTools.GetExternalStorageDirectory();
 
-                if(!string.IsNullOrEmpty(externalStorageState))
+                if(!string.IsNullOrEmpty(externalStorageDirectory))
                 {
 
-                    externalStorageState = externalStorageState + "/" + UniLibSettings.GetInstance().AndroidPackageName;
+                    externalStorageDirectory = externalStorageDirectory + "/" + UniLibSettings.GetInstance().AndroidPackageName;
 
-                    instance._absoluteResourceRootPath = externalStorageState;
+                    instance._absoluteResourceRootPath = externalStorageDirectory;
 
                 } else {
 
@@ -159,7 +159,7 @@ namespace ScenarioEngine
         private string topScript = string.Empty;
         private string glyphScript = string.Empty;
 
-        private string _absoluteRestoreRootPathStorageType = STORAGE_TYPE_CACHE;
+        private string _absoluteResourceRootPathStorageType = STORAGE_TYPE_CACHE;
 
         /// <summary>
         /// Image paths have a common folder and a language folder. Scenario and utility text only
@@ -383,7 +383,7 @@ namespace ScenarioEngine
                     break;
             }
 
-            ReloadUtilityFilies(callback);
+            ReloadUtilityFiles(callback);
         }
 
         /// <summary>
@@ -391,7 +391,7 @@ namespace ScenarioEngine
         /// loader finishing requests in the order they were queued. Backslashes become forward
         /// slashes in all three texts.
         /// </summary>
-        private static void ReloadUtilityFilies(Action callback){
+        private static void ReloadUtilityFiles(Action callback){
             ResourceManager.LoadText(Singleton<ResourceManager>.instance.defineFilename, delegate(string define) {
                 Singleton<ResourceManager>.instance.defineString = define.Replace("\\", "/");
             });
@@ -477,7 +477,7 @@ namespace ScenarioEngine
             }
             
             
-            if (Setting.location == Setting.DataLocation.PhoneResource ? LoadFromResouces<UnityEngine.Object>(path) == null : !File.Exists(fullpath))
+            if (Setting.location == Setting.DataLocation.PhoneResource ? LoadFromResources<UnityEngine.Object>(path) == null : !File.Exists(fullpath))
             {
                 path = Singleton<ResourceManager>.instance.imagePathcommon + fn;
             }
@@ -506,12 +506,12 @@ namespace ScenarioEngine
                     }
                     break;
                 case Setting.DataLocation.PhoneResource:
-                    retTexture = LoadFromResouces<Texture>(path);
+                    retTexture = LoadFromResources<Texture>(path);
                     if (retTexture == null)
                     {
                         // Fallback for images stored as raw bytes in a TextAsset, which is decoded
                         // into an ARGB32 texture without mipmaps.
-                        TextAsset textAsset = LoadFromResouces<TextAsset>(path);
+                        TextAsset textAsset = LoadFromResources<TextAsset>(path);
                         if (textAsset == null)
                         {
                             Debugger.Log("texture file not found");
@@ -637,11 +637,9 @@ namespace ScenarioEngine
             // 0229 windowsの場合改行コードがCRLFなのを修正する
             ReturnTextBuffer = ret.Replace("\r\n", "\n");
             
-            string returnText = ret.Replace("\r\n", "\n");
-            
             if (callback != null)
             {
-                callback(returnText);
+                callback(ReturnTextBuffer);
             }
             
             return ReturnTextBuffer;
@@ -734,7 +732,7 @@ namespace ScenarioEngine
                 case Setting.DataLocation.PhoneSD:
                 case Setting.DataLocation.PhoneDownload:
                 default:
-                    ret = LoadFromResouces<AudioClip>(path);
+                    ret = LoadFromResources<AudioClip>(path);
                     break;
             }
             if (ret == null)
@@ -790,18 +788,18 @@ namespace ScenarioEngine
         }
         
         /// <summary>
-        /// Resouces以下からファイルを検索して読み込む
+        /// Resources以下からファイルを検索して読み込む
         /// </summary>
-        /// <param name="filename">filename: フォルダ階層込みでファイル名。カレントをResoucesとする</param>
+        /// <param name="filename">filename: フォルダ階層込みでファイル名。カレントをResourcesとする</param>
         /// <returns>objectを返却</returns>
-        private static Type LoadFromResouces<Type>(string filename) where Type : UnityEngine.Object
+        private static T LoadFromResources<T>(string filename) where T : UnityEngine.Object
         {
             int lastIndexOf = filename.LastIndexOf('.');
             if (lastIndexOf != -1)
             {
                 filename = filename.Substring(0, lastIndexOf);
             }
-            return Resources.Load(filename, typeof(Type)) as Type;
+            return Resources.Load(filename, typeof(T)) as T;
         }
         
         
