@@ -296,11 +296,11 @@ namespace ScenarioEngine
 				}
 				Character.fontmap = _Create( );
 
-				Layer tmp = Layer.CreateLayer<Layer>( "FontMap" );
-				root.AddChild( tmp );
+				Layer fontmapLayer = Layer.CreateLayer<Layer>( "FontMap" );
+				root.AddChild( fontmapLayer );
 				// Placed far off screen, so the glyphs are rendered but not seen.
-				tmp.y = -2000;
-				tmp.AddChild( Character.fontmap );
+				fontmapLayer.y = -2000;
+				fontmapLayer.AddChild( Character.fontmap );
 			}
 			Character.fontmap.uiLabel.pivot = UIWidget.Pivot.TopLeft;
 			Character.fontmap.uiLabel.overflowMethod = UILabel.Overflow.ResizeFreely;

@@ -43,14 +43,14 @@ namespace ScenarioEngine
 
 		public List<CombinationLayer> GetChildLayers( )
 		{
-			List<CombinationLayer> arg = new List<CombinationLayer>();
+			List<CombinationLayer> list = new List<CombinationLayer>();
 
 			foreach( KeyValuePair<string, CombinationLayer> child in this.children )
 			{
-				arg.Add( child.Value );
+				list.Add( child.Value );
 			}
 
-			return arg;
+			return list;
 		}
 
 		public override int GetDepthRange( )
@@ -170,15 +170,15 @@ namespace ScenarioEngine
 				return;
 			}
 			//自分の下にウィジェットテキスチャ型で作成する。
-			UITexture text = NGUITools.AddWidget<UITexture>( this.gameObject );
-			CombinationLayer layer = text.gameObject.AddComponent<CombinationLayer>();
-			layer._widget = text;
+			UITexture texture = NGUITools.AddWidget<UITexture>( this.gameObject );
+			CombinationLayer layer = texture.gameObject.AddComponent<CombinationLayer>();
+			layer._widget = texture;
 
 			//左上ビボッド(座標の中心が左上になる事左上から引いていく)
-			text.pivot = UIWidget.Pivot.TopLeft;
+			texture.pivot = UIWidget.Pivot.TopLeft;
 
 			//テキスチャに描かれている絵のマテリアルを作成
-			text.material = new Material( text.shader );
+			texture.material = new Material( texture.shader );
 
 			//深さを合わせる。
 			layer.depth = this.GetDepthRange( ) + this._depth;
@@ -187,10 +187,10 @@ namespace ScenarioEngine
 			layer.vec2 = position;
 
 			//名前を代入
-			text.gameObject.name = name;
+			texture.gameObject.name = name;
 
 			//新しく追加したチャイルドを登録する
-			this.AddChild( text.gameObject );
+			this.AddChild( texture.gameObject );
 
 			//辞書に登録する。
 			this.children.Add( name, layer );

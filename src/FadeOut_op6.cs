@@ -90,11 +90,11 @@ namespace ScenarioEngine
 		}
 
 		//コピー作成
-		private void MakeCopy( int y, float Deray, float Duration )
+		private void MakeCopy( int y, float delay, float Duration )
 		{
 			// Each copy starts with a Y scale of 0 and grows to full height, so at first it is not
 			// visible.
-			GameObject v = UnityEngine.Object.Instantiate( texSample ) as GameObject;
+			GameObject v = UnityEngine.Object.Instantiate( texSample );
 			v.transform.parent = this.transform;
 			v.transform.localRotation = Quaternion.identity;
 			v.transform.localScale = new Vector3( 1, 0, 1 );
@@ -109,7 +109,7 @@ namespace ScenarioEngine
 			{
 				//Ｙ軸方向に対して移動させる
 				tw = TweenScale.Begin( v, Duration, new Vector3( 1, 1, 1 ) );
-				tw.delay = Deray;
+				tw.delay = delay;
 				tw.ignoreTimeScale = false;
 			}
 		}
