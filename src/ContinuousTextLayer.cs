@@ -159,10 +159,9 @@ namespace ScenarioEngine
 				if( StateController.istextFearfade )
 				{
 					TextLayer textLayer = LayerManager.GetCurrentTextLayer<TextLayer>();
-					GameObject newObj = null;
 					// The fade echo is a copy that drifts down 20 pixels and fades out over one
 					// second, then destroys itself. isCopyObject keeps the copy from shaking.
-					newObj = GameObject.Instantiate( character.gameObject );
+					GameObject newObj = GameObject.Instantiate( character.gameObject );
 					newObj.name = character.gameObject.name + FEAR_FADE_EFFECT_ADD_NAME;
 
 					newObj.transform.parent = textLayer.transform;

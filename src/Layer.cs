@@ -102,10 +102,9 @@ namespace ScenarioEngine
 								_widget.depth = depth;
 							}
 							
-							UIWidget[] 	widgets = null;
 							// GetComponentsInChildren returns this object's own widget first, so it
 							// keeps depth.
-							widgets = GetComponentsInChildren<UIWidget>();
+							UIWidget[] 	widgets = GetComponentsInChildren<UIWidget>();
 							if (widgets == null) {
 								return;
 							}
@@ -157,9 +156,7 @@ namespace ScenarioEngine
 							
 							if ( trans.childCount > 0 )
 							{
-				        		UIWidget[]	widgets;
-								
-				        		widgets = GetComponentsInChildren<UIWidget>();
+				        		UIWidget[]	widgets = GetComponentsInChildren<UIWidget>();
 				        		if (widgets != null && widgets.Length > 0)
 								{
 					        		foreach (var widget in widgets) {

@@ -54,8 +54,7 @@ namespace ScenarioEngine
 
 		private void UpdatePosition( )
 		{
-			Vector3 Pos = this.transform.localPosition;
-			this.Layer1.transform.localPosition = new Vector3( Pos.x, Pos.y, Pos.z );
+			this.Layer1.transform.localPosition = this.transform.localPosition;
 			// Layer2 always stays Delta away from Layer1.
 			this.Layer2.transform.localPosition = this.Layer1.transform.localPosition + this.Delta;
 		}

@@ -543,12 +543,12 @@ namespace ScenarioEngine
 
 		public static float imageScaleX
 		{
-			get{ return (float)Setting.instance._width  / (float)Setting.instance._imageWidth;  }
+			get{ return (float)Setting.instance._width  / Setting.instance._imageWidth;  }
 		}
 
 		public static float imageScaleY
 		{
-			get{ return (float)Setting.instance._height / (float)Setting.instance._imageHeight; }
+			get{ return (float)Setting.instance._height / Setting.instance._imageHeight; }
 		}
 
 		public static Vector2 scriptScale
@@ -558,12 +558,12 @@ namespace ScenarioEngine
 
 		public static float scriptScaleX
 		{
-			get{ return (float)Setting.instance._width  / (float)Setting.instance._scriptWidth;  }
+			get{ return (float)Setting.instance._width  / Setting.instance._scriptWidth;  }
 		}
 
 		public static float scriptScaleY
 		{
-			get{ return (float)Setting.instance._height / (float)Setting.instance._scriptHeight; }
+			get{ return (float)Setting.instance._height / Setting.instance._scriptHeight; }
 		}
 
 		[SerializeField]
@@ -942,7 +942,7 @@ namespace ScenarioEngine
 		#if UNITY_ANDROID || UNITY_IPHONE || UNITY_WP8 || UNITY_WINRT || UNITY_EDITOR
 		
 			{
-				float resWidth = (float)UnityEngine.Screen.currentResolution.width;
+				float resWidth = UnityEngine.Screen.currentResolution.width;
 				float dpi = UnityEngine.Screen.dpi;
 
 				if( dpi > 0 )

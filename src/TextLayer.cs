@@ -397,7 +397,7 @@ namespace ScenarioEngine
 				{
 						// Lays the text out on a throwaway copy to measure it and leaves this
 						// layer as it was.
-						TextLayer textLayer = GameObject.Instantiate (this) as TextLayer;
+						TextLayer textLayer = GameObject.Instantiate (this);
 						(LayerManager.GetRootLayer ()).AddChild (textLayer);			
 						textLayer.Initialize (maxWidth, maxHeight);
 						textLayer.Clear ();
