@@ -142,10 +142,6 @@ public class ResourcePoolManager
     /// <returns>成功した場合true</returns>
     public static bool RegistTexture (Texture texture)
     {
-        if (dic == null)
-        {
-            dic = new Dictionary<string, Texture>();
-        }
         if (string.IsNullOrEmpty(reservName))
         {
             return false;
